@@ -272,7 +272,7 @@ namespace VideoSDK
             CheckLogined(true, "StopRecord");
             CheckOpened(true, "StopRecord");
             CheckRecording(true, "StopRecord");
-            return isRecording = !HCNetSDK.NET_DVR_StopSaveRealData(playHandle);
+            return !(isRecording = !HCNetSDK.NET_DVR_StopSaveRealData(playHandle));
         }
 
         public Boolean PanLeft(Byte speed)
