@@ -93,7 +93,11 @@ static void deliver(int handle, unsigned int type, const void *buffer, unsigned 
 {
     Play *p = &plays[handle];
     pthread_mutex_lock(&mutex);
-    if (p->record) fwrite(buffer, 1, size, p->record);
+    if (p->record)
+    {
+        fwrite(buffer, 1, size, p->record);
+        fflush(p->record);
+    }
     RealDataCallBack_V30 data = p->data;
     void *pUser = p->pUser;
     pthread_mutex_unlock(&mutex);
