@@ -72,20 +72,20 @@ static const char header[16] = "STUB STREAM V1\n";
 #define FREE_SLOT(table, slot) \
     do { for (slot = 0; slot < MAX_HANDLES && table[slot].used; slot++); if (slot == MAX_HANDLES) slot = -1; } while (0)
 
-static int known(int id, int lo, int hi)
+static int in_range(int id, int lo, int hi)
 {
     return id >= lo && id < hi;
 }
 
 static int logged_in(int user)
 {
-    return known(user, 0, MAX_HANDLES) && users[user].used;
+    return in_range(user, 0, MAX_HANDLES) && users[user].used;
 }
 
 /* The play of a handle that runs and isn't stopping, or NULL; called with the lock held. */
 static Play *playing(int handle)
 {
-    return known(handle, 0, MAX_HANDLES) && plays[handle].used && !plays[handle].stop ? &plays[handle] : NULL;
+    return in_range(handle, 0, MAX_HANDLES) && plays[handle].used && !plays[handle].stop ? &plays[handle] : NULL;
 }
 
 /* Hands one block of the stream to the record file and the data callback. */
@@ -134,7 +134,7 @@ static int start_play(int user, NET_DVR_CLIENTINFO *info, RealDataCallBack_V30 d
     int handle;
     pthread_mutex_lock(&mutex);
     FREE_SLOT(plays, handle);
-    if (!logged_in(user) || !info || !known(info->lChannel, 1, CHANNELS + 1)) handle = -1;
+    if (!logged_in(user) || !info || !in_range(info->lChannel, 1, CHANNELS + 1)) handle = -1;
     if (handle >= 0)
     {
         Play *p = &plays[handle];
@@ -281,7 +281,7 @@ BOOL NET_DVR_CapturePicture(int lRealHandle, char *sPicFileName)
 /* The PTZ commands of class HCNetSDK: 2 to 9, 11 to 16, 21 to 29 and 39. */
 static int ptz_command(unsigned int command)
 {
-    return known(command, 2, 10) || known(command, 11, 17) || known(command, 21, 30) || command == 39;
+    return in_range(command, 2, 10) || in_range(command, 11, 17) || in_range(command, 21, 30) || command == 39;
 }
 
 /* Checks a PTZ command and prints it on stderr, with its speed where one is given. */
@@ -312,7 +312,7 @@ int NET_DVR_SerialStart(int lUserID, int lSerialPort, SerialDataCallBack fSerial
     int handle;
     pthread_mutex_lock(&mutex);
     FREE_SLOT(serials, handle);
-    if (!logged_in(lUserID) || !known(lSerialPort, 1, 3)) handle = -1;
+    if (!logged_in(lUserID) || !in_range(lSerialPort, 1, 3)) handle = -1;
     if (handle >= 0)
     {
         serials[handle].used = 1;
@@ -327,7 +327,7 @@ int NET_DVR_SerialStart(int lUserID, int lSerialPort, SerialDataCallBack fSerial
 BOOL NET_DVR_SerialSend(int lSerialHandle, int lChannel, char *pSendBuf, unsigned int dwBufSize)
 {
     pthread_mutex_lock(&mutex);
-    BOOL ok = known(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used && known(lChannel, 1, CHANNELS + 1);
+    BOOL ok = in_range(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used && in_range(lChannel, 1, CHANNELS + 1);
     SerialDataCallBack callback = ok ? serials[lSerialHandle].callback : NULL;
     unsigned int dwUser = ok ? serials[lSerialHandle].dwUser : 0;
     pthread_mutex_unlock(&mutex);
@@ -338,7 +338,7 @@ BOOL NET_DVR_SerialSend(int lSerialHandle, int lChannel, char *pSendBuf, unsigne
 BOOL NET_DVR_SerialStop(int lSerialHandle)
 {
     pthread_mutex_lock(&mutex);
-    BOOL ok = known(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used;
+    BOOL ok = in_range(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used;
     if (ok) serials[lSerialHandle].used = 0;
     pthread_mutex_unlock(&mutex);
     return ok;
