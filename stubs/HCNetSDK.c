@@ -88,6 +88,12 @@ static Play *playing(int handle)
     return in_range(handle, 0, MAX_HANDLES) && plays[handle].used && !plays[handle].stop ? &plays[handle] : NULL;
 }
 
+/* The serial port of a handle that is started, or NULL; called with the lock held. */
+static Serial *serial(int handle)
+{
+    return in_range(handle, 0, MAX_HANDLES) && serials[handle].used ? &serials[handle] : NULL;
+}
+
 /* Hands one block of the stream to the record file and the data callback. */
 static void deliver(int handle, unsigned int type, const void *buffer, unsigned int size)
 {
@@ -115,14 +121,12 @@ static void *play_run(void *arg)
         pthread_mutex_lock(&mutex);
         int stop = p->stop;
         Packet packet = { "PKT", (unsigned int)p->channel, ++p->frame };
-        pthread_mutex_unlock(&mutex);
-        if (stop) break;
-        deliver(handle, 2, &packet, sizeof packet);
-        pthread_mutex_lock(&mutex);
         DrawFun draw = p->draw;
         unsigned int drawUser = p->drawUser;
         void *wnd = p->wnd;
         pthread_mutex_unlock(&mutex);
+        if (stop) break;
+        deliver(handle, 2, &packet, sizeof packet);
         if (draw) draw(handle, wnd, drawUser);
         nanosleep(&wait, NULL);
     }
@@ -327,9 +331,10 @@ int NET_DVR_SerialStart(int lUserID, int lSerialPort, SerialDataCallBack fSerial
 BOOL NET_DVR_SerialSend(int lSerialHandle, int lChannel, char *pSendBuf, unsigned int dwBufSize)
 {
     pthread_mutex_lock(&mutex);
-    BOOL ok = in_range(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used && in_range(lChannel, 1, CHANNELS + 1);
-    SerialDataCallBack callback = ok ? serials[lSerialHandle].callback : NULL;
-    unsigned int dwUser = ok ? serials[lSerialHandle].dwUser : 0;
+    Serial *s = in_range(lChannel, 1, CHANNELS + 1) ? serial(lSerialHandle) : NULL;
+    BOOL ok = s != NULL;
+    SerialDataCallBack callback = ok ? s->callback : NULL;
+    unsigned int dwUser = ok ? s->dwUser : 0;
     pthread_mutex_unlock(&mutex);
     if (callback) callback(lSerialHandle, pSendBuf, dwBufSize, dwUser);
     return ok;
@@ -338,10 +343,10 @@ BOOL NET_DVR_SerialSend(int lSerialHandle, int lChannel, char *pSendBuf, unsigne
 BOOL NET_DVR_SerialStop(int lSerialHandle)
 {
     pthread_mutex_lock(&mutex);
-    BOOL ok = in_range(lSerialHandle, 0, MAX_HANDLES) && serials[lSerialHandle].used;
-    if (ok) serials[lSerialHandle].used = 0;
+    Serial *s = serial(lSerialHandle);
+    if (s) s->used = 0;
     pthread_mutex_unlock(&mutex);
-    return ok;
+    return s != NULL;
 }
 
 BOOL NET_DVR_RigisterDrawFun(int lRealHandle, DrawFun fDrawFun, unsigned int dwUser)
