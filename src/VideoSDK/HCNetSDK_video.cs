@@ -25,7 +25,7 @@ namespace VideoSDK
     public enum StreamType
     {
         Master = 0,
-        Slave = 0
+        Slave = 1
     }
 
     #endregion

@@ -53,6 +53,7 @@ namespace VideoSDK
             {
                 if (realStreamCallback != null) realStreamCallback(stream, bufferSize);
             }
+            Marshal.FreeHGlobal(stream);
         }
 
         private void Serial485DataCall(int lSerialHandle, IntPtr pRecvDataBuffer, uint dwBufSize, uint dwUser)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -67,12 +68,16 @@ namespace VideoSDK.Tests
         public void OpenVideoDecodeHandsStreamToCallback()
         {
             Int32 packets = 0;
+            HashSet<IntPtr> buffers = new HashSet<IntPtr>();
             sdk.RealStreamCallback = (stream, size) =>
             {
+                lock (buffers) buffers.Add(stream);
                 if (size > 0 && Marshal.ReadByte(stream) != 0) Interlocked.Increment(ref packets);
             };
             Assert.True(Logined().OpenVideoDecode(2, IntPtr.Zero));
             WaitFor(() => packets >= 3);
+            // Each block's copy is freed after its callback, so its memory comes back for the next.
+            lock (buffers) Assert.True(buffers.Count < packets);
         }
 
         [Fact]
