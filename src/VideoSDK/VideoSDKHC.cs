@@ -278,72 +278,72 @@ namespace VideoSDK
 
         public Boolean PanLeft(Byte speed)
         {
-            return PTZControl(23, false, speed);
+            return PTZControl(HCNetSDK.PAN_LEFT, false, speed);
         }
 
         public Boolean PanRight(Byte speed)
         {
-            return PTZControl(24, false, speed);
+            return PTZControl(HCNetSDK.PAN_RIGHT, false, speed);
         }
 
         public Boolean TiltUp(Byte speed)
         {
-            return PTZControl(21, false, speed);
+            return PTZControl(HCNetSDK.TILT_UP, false, speed);
         }
 
         public Boolean TiltDown(Byte speed)
         {
-            return PTZControl(22, false, speed);
+            return PTZControl(HCNetSDK.TILT_DOWN, false, speed);
         }
 
         public Boolean PanLeftTiltUp(Byte speed)
         {
-            return PTZControl(25, false, speed);
+            return PTZControl(HCNetSDK.UP_LEFT, false, speed);
         }
 
         public Boolean PanLeftTiltDown(Byte speed)
         {
-            return PTZControl(27, false, speed);
+            return PTZControl(HCNetSDK.DOWN_LEFT, false, speed);
         }
 
         public Boolean PanRightTiltUp(Byte speed)
         {
-            return PTZControl(26, false, speed);
+            return PTZControl(HCNetSDK.UP_RIGHT, false, speed);
         }
 
         public Boolean PanRightTiltDown(Byte speed)
         {
-            return PTZControl(28, false, speed);
+            return PTZControl(HCNetSDK.DOWN_RIGHT, false, speed);
         }
 
         public Boolean ZoomOut()
         {
-            return PTZControl(12);
+            return PTZControl(HCNetSDK.ZOOM_OUT);
         }
 
         public Boolean ZoomIn()
         {
-            return PTZControl(11);
+            return PTZControl(HCNetSDK.ZOOM_IN);
         }
 
         public Boolean FocusNear()
         {
-            return PTZControl(13);
+            return PTZControl(HCNetSDK.FOCUS_NEAR);
         }
 
         public Boolean FocusFar()
         {
-            return PTZControl(14);
+            return PTZControl(HCNetSDK.FOCUS_FAR);
         }
 
         public Boolean IrisClose()
         {
-            return PTZControl(16);
+            return PTZControl(HCNetSDK.IRIS_CLOSE);
         }
 
         public Boolean IrisOpen()
         {
-            return PTZControl(15);
+            return PTZControl(HCNetSDK.IRIS_OPEN);
         }
 
         public Boolean PTZStop()
