@@ -17,7 +17,7 @@ namespace VideoSDK
         private int playHandle = -1;
         private int transfer485Handle = -1;
         private int channel = -1;
-        private uint commond = 0;
+        private uint command = 0;
 
         private RealStreamCallback realStreamCallback = null;
         private GetParametersCallback getParametersCallback = null;
@@ -71,28 +71,28 @@ namespace VideoSDK
             if (paintCallback != null) paintCallback(hDc);
         }
 
-        private bool PTZControl(uint commond)
+        private bool PTZControl(uint command)
         {
             CheckLogined(true, "StopRecord");
             CheckOpened(true, "StopRecord");
-            this.commond = commond;
-            return HCNetSDK.NET_DVR_PTZControl(playHandle, commond, 0);
+            this.command = command;
+            return HCNetSDK.NET_DVR_PTZControl(playHandle, command, 0);
         }
 
-        private bool PTZControl(uint commond, Boolean stop, Byte speed)
+        private bool PTZControl(uint command, Boolean stop, Byte speed)
         {
             CheckLogined(true, "StopRecord");
             CheckOpened(true, "StopRecord");
-            this.commond = commond;
-            return HCNetSDK.NET_DVR_PTZControlWithSpeed(playHandle, commond, 0, speed);
+            this.command = command;
+            return HCNetSDK.NET_DVR_PTZControlWithSpeed(playHandle, command, 0, speed);
         }
 
         private bool PTZControlStop()
         {
             CheckLogined(true, "StopRecord");
             CheckOpened(true, "StopRecord");
-            if (this.commond == 0) return false;
-            return HCNetSDK.NET_DVR_PTZControl(playHandle, commond, 1);
+            if (this.command == 0) return false;
+            return HCNetSDK.NET_DVR_PTZControl(playHandle, command, 1);
         }
 
         private void CheckLogined(Boolean state, String function)
