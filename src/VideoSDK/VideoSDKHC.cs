@@ -25,7 +25,7 @@ namespace VideoSDK
         private PaintCallback paintCallback = null;
 
         private HCNetSDK.RealDataCallBack_V30 realDataCallBack = null;
-        private HCNetSDK.SerialDataCallBack Serial485DataHandle = null;
+        private HCNetSDK.SerialDataCallBack serialDataCallBack = null;
         private HCNetSDK.DrawFun drawFun = null;
 
         private IntPtr handle;
@@ -355,8 +355,8 @@ namespace VideoSDK
         {
             CheckLogined(true, "OpenTransfer485");
             CheckTransfer485(false, "OpenTransfer485");
-            Serial485DataHandle = new HCNetSDK.SerialDataCallBack(Serial485DataCall);
-            transfer485Handle = HCNetSDK.NET_DVR_SerialStart(userID, 2, Serial485DataHandle, 0);
+            serialDataCallBack = new HCNetSDK.SerialDataCallBack(Serial485DataCall);
+            transfer485Handle = HCNetSDK.NET_DVR_SerialStart(userID, 2, serialDataCallBack, 0);
             return transfer485Handle >= 0;
         }
 
@@ -391,7 +391,7 @@ namespace VideoSDK
             if (state)
             {
                 transfer485Handle = -1;
-                Serial485DataHandle = null;
+                serialDataCallBack = null;
             }
             return state;
         }
