@@ -197,7 +197,7 @@ namespace VideoSDK
             realDataCallBack = new HCNetSDK.RealDataCallBack_V30(RealDataCallback);
             clientInfo.hPlayWnd = handle;
             clientInfo.lChannel = channel;
-            clientInfo.lLinkMode = 0;
+            clientInfo.lLinkMode = (Int32)LinkMode.TCP;
 
             playHandle = HCNetSDK.NET_DVR_RealPlay_V30(userID, ref clientInfo, realDataCallBack, IntPtr.Zero, true);
             drawFun = new HCNetSDK.DrawFun(PaintCall);
@@ -217,7 +217,7 @@ namespace VideoSDK
 
             clientInfo.hPlayWnd = handle;
             clientInfo.lChannel = channel;
-            clientInfo.lLinkMode = 0;
+            clientInfo.lLinkMode = (Int32)LinkMode.TCP;
             playHandle = HCNetSDK.NET_DVR_RealPlay(userID, ref clientInfo);
             drawFun = new HCNetSDK.DrawFun(PaintCall);
             HCNetSDK.NET_DVR_RigisterDrawFun(playHandle, drawFun, 0);
